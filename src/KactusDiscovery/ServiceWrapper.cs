@@ -1,0 +1,20 @@
+namespace KactusDiscovery
+{
+    using System.ServiceModel;
+
+    /// <summary>
+    /// Builds the WCF channel to the application server: valueA is the server's host and valueB
+    /// its TCP port; the endpoint is named after the contract.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public ServiceWrapper(string valueA, string valueB)
+        {
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+            Channel = factory.CreateChannel();
+        }
+
+        public T Channel { get; }
+    }
+}
