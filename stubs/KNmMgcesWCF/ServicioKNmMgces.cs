@@ -60,7 +60,7 @@ namespace KNmMgcesWCF
             RecsOut = Params.Length;
             byte[] paquete;
             lock (g_paquetes) if (g_paquetes.TryGetValue(ProviderName, out paquete)) return paquete;
-            return Encoding.UTF8.GetBytes(CommandText + "|" + string.Join("|", Params));
+            return Encoding.UTF8.GetBytes(CommandText.Trim() + "|" + string.Join("|", Params));
         }
 
         public object AS_DataRequest(string ProviderName, object[] Data)
