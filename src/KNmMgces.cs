@@ -59,12 +59,14 @@ namespace KNmMgcesBD
         }
 
         /// <summary>
-        /// Each call replaces the channel reference without closing the previous one.
+        /// Each call aborts the previous channel, which may be faulted, and replaces it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null) ((IClientChannel)com).Abort();
 
             // The two values are passed to ServiceWrapper unchanged; how they are read is decided
             // there.

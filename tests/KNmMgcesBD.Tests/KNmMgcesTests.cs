@@ -2,6 +2,7 @@ namespace KNmMgcesBD.Tests
 {
     using System;
     using System.IO;
+    using System.Reflection;
     using System.Runtime.InteropServices;
     using System.ServiceModel;
     using System.Text;
@@ -65,6 +66,14 @@ namespace KNmMgcesBD.Tests
         {
             var error = Assert.Throws<COMException>(() => g_app.AS_GetProviderNames());
             Assert.Equal("La sesion no tiene login", error.Message);
+        }
+
+        [Fact]
+        public void Set_Appserver_OtraVez_CierraElCanalAnterior()
+        {
+            var anterior = (IClientChannel)typeof(KNmMgces).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g_app);
+            g_app.Set_Appserver("localhost", Puerto.ToString());
+            Assert.Equal(CommunicationState.Closed, anterior.State);
         }
 
         [Fact]
