@@ -82,7 +82,7 @@ namespace KNmMgcesBD
 
         /// <summary>
         /// A faulted WCF channel cannot be closed, since Close would throw, so it is aborted
-        /// instead; a channel in any other state is closed normally.
+        /// instead; a channel in any other state is closed normally, and aborted if that fails.
         /// </summary>
         public void Dispose()
         {
@@ -94,7 +94,18 @@ namespace KNmMgcesBD
                     return;
                 }
 
-                ((IClientChannel)com).Close();
+                try
+                {
+                    ((IClientChannel)com).Close();
+                }
+                catch (CommunicationException)
+                {
+                    ((IClientChannel)com).Abort();
+                }
+                catch (TimeoutException)
+                {
+                    ((IClientChannel)com).Abort();
+                }
             }
         }
 
