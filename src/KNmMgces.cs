@@ -6,8 +6,6 @@ namespace KNmMgcesBD
     using System.ServiceModel;
     using System.Runtime.InteropServices;
 
-    using System.Security.Cryptography;
-
 
     [ClassInterface(ClassInterfaceType.AutoDual)] // expose class as COM
     [ComVisible(true)] // make class visible to COM
@@ -131,7 +129,7 @@ namespace KNmMgcesBD
         {
             try
             {
-                object value = (object)com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull so the COM caller receives a Null variant instead
                 // of an empty reference.
                 if (value == null) return System.DBNull.Value;
@@ -144,14 +142,14 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                object value = (object) com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (value == null) return System.DBNull.Value;
                 else return value;
             }
             catch (TimeoutException timeOutException)
             {
                 InicializaServer();
-                object value = (object) com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object value = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (value == null) return System.DBNull.Value;
                 else return value;
             }
@@ -172,7 +170,7 @@ namespace KNmMgcesBD
             // below. Example: DBNull gives { "" }.
             if (Params is System.DBNull) Params = "";
             object[] arrParams;
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 arrParams = ((object[])Params);
             }
@@ -185,7 +183,7 @@ namespace KNmMgcesBD
 
             try
             {
-                object valueA = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
+                object valueA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 // Params always comes back to the caller as an empty string. Any values the server
                 // returns in arrParams are not passed back.
                 Params = "";
@@ -198,14 +196,14 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                object valueA = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
+                object valueA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
                 return valueA;
             }
             catch (TimeoutException timeOutException)
             {
                 InicializaServer();
-                object valueA = (object)com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
+                object valueA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
                 return valueA;
             }
@@ -233,7 +231,7 @@ namespace KNmMgcesBD
             {
                 // Only communication errors are retried here; a timeout is reported to the user
                 // with the re-login message.
-                return (object)com.AS_DataRequest(ProviderName, arrParams);
+                return com.AS_DataRequest(ProviderName, arrParams);
             }
             catch (FaultException faultException)
             {
@@ -242,7 +240,7 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                return (object)com.AS_DataRequest(ProviderName, arrParams);
+                return com.AS_DataRequest(ProviderName, arrParams);
             }
             catch (TimeoutException timeOutException)
             {
@@ -258,7 +256,7 @@ namespace KNmMgcesBD
         {
             try
             {
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (FaultException faultException)
             {
@@ -267,7 +265,7 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                return (object)com.AS_GetProviderNames();
+                return com.AS_GetProviderNames();
             }
             catch (TimeoutException timeOutException)
             {
@@ -283,7 +281,7 @@ namespace KNmMgcesBD
         {
             try
             {
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (FaultException faultException)
             {
@@ -292,7 +290,7 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                return (object)com.AS_GetParams(ProviderName, ref OwnerData);
+                return com.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (TimeoutException timeOutException)
             {
@@ -308,7 +306,7 @@ namespace KNmMgcesBD
         {
             try
             {
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (FaultException faultException)
             {
@@ -317,7 +315,7 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (TimeoutException timeOutException)
             {
