@@ -363,11 +363,10 @@ namespace KNmMgcesBD
             try
             {
                 g_data_in = p_data_in;
+                object[] retParams;
                 // A value that is not an object[] throws InvalidCastException, which the last
                 // catch turns into a COMException.
-                object[] arrParams = ((object[])p_data_in);
-                object[] retParams;
-                var retorno = com.ProgramLogin(arrParams, out retParams, out p_txtError);
+                var retorno = com.ProgramLogin((object[])p_data_in, out retParams, out p_txtError);
                 p_data_out = retParams;
                 return retorno;
             }
@@ -488,9 +487,8 @@ namespace KNmMgcesBD
             try
             {
 
-                object[] arrParams = ((object[])pArrPrograma);
                 object[] retParams;
-                com.BuscarPathProgramaArreglo(arrParams, pStParams, pStTipUsua, pStCodUsua, out retParams);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out retParams);
                 pDataOUT = retParams;
             }
             catch (FaultException faultException)
@@ -514,9 +512,7 @@ namespace KNmMgcesBD
         public int GenerarRMT(object pDataIN) {
             try
             {
-                object[] arrParams = ((object[])pDataIN);
-                var retorno = com.GenerarRMT(arrParams);
-                return retorno;
+                return com.GenerarRMT((object[])pDataIN);
 
             }
             catch (FaultException faultException)
@@ -541,8 +537,7 @@ namespace KNmMgcesBD
             try
             {
 
-                object[] arrParams = ((object[])pDataIN);
-                    com.AsignaEmpresa(arrParams);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (FaultException faultException)
@@ -573,10 +568,9 @@ namespace KNmMgcesBD
             {
 
 
-                object[] arrParams = ((object[])pDataIN);
                 object[] retParams;
 
-                var retorno =  com.EjecutarSQL(arrParams, out retParams, out pStError);
+                var retorno = com.EjecutarSQL((object[])pDataIN, out retParams, out pStError);
                 pDataOUT = retParams;
                 return retorno;
 
@@ -588,24 +582,20 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                // The cast is repeated because arrParams from the try block is out of scope in the
-                // catch.
-                object[] arrParams = ((object[])pDataIN);
                 object[] retParams;
 
 
-                var retorno = com.EjecutarSQL(arrParams, out retParams, out pStError);
+                var retorno = com.EjecutarSQL((object[])pDataIN, out retParams, out pStError);
                 pDataOUT = retParams;
                 return retorno;
             }
             catch (TimeoutException timeOutException)
             {
                 InicializaServer();
-                object[] arrParams = ((object[])pDataIN);
                 object[] retParams;
 
 
-                var retorno = com.EjecutarSQL(arrParams, out retParams, out pStError);
+                var retorno = com.EjecutarSQL((object[])pDataIN, out retParams, out pStError);
                 pDataOUT = retParams;
                 return retorno;
             }
@@ -624,10 +614,9 @@ namespace KNmMgcesBD
             {
 
 
-                object[] arrParams = ((object[])pDataIn);
                 object[] retParams;
 
-               var retorno =   com.Procesar(arrParams, out retParams, out pStError);
+               var retorno = com.Procesar((object[])pDataIn, out retParams, out pStError);
                pDataOut = retParams;
                return retorno;
 
@@ -663,10 +652,9 @@ namespace KNmMgcesBD
             {
 
 
-                object[] arrParams = ((object[])pDataIn);
                 object[] retParams;
 
-               var retorno =   com.Progreso(arrParams, out retParams, out pStError);
+               var retorno = com.Progreso((object[])pDataIn, out retParams, out pStError);
                pDataOut = retParams;
                return retorno;
 
@@ -678,22 +666,20 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                object[] arrParams = ((object[])pDataIn);
                 object[] retParams;
 
 
-                var retorno = com.Progreso(arrParams, out retParams, out pStError);
+                var retorno = com.Progreso((object[])pDataIn, out retParams, out pStError);
                 pDataOut = retParams;
                 return retorno;
             }
             catch (TimeoutException timeOutException)
             {
                 InicializaServer();
-                object[] arrParams = ((object[])pDataIn);
                 object[] retParams;
 
 
-                var retorno = com.Progreso(arrParams, out retParams, out pStError);
+                var retorno = com.Progreso((object[])pDataIn, out retParams, out pStError);
                 pDataOut = retParams;
                 return retorno;
             }
