@@ -11,7 +11,7 @@ namespace KNmMgcesBD
     [GuidAttribute("E783E5A7-1870-440C-99FC-A547C9DB8594")] // this GUID will stay the same
     public interface IKNmMgces
 	{
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string pStServidor, string pStPuerto);
 
         /// <summary>
         /// These signatures must match the public methods of KNmMgces, which implements this

@@ -31,8 +31,8 @@ namespace KNmMgcesBD
         /// Both values are kept so InicializaServer can rebuild the channel with the arguments of
         /// the last Set_Appserver call.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
 
         public KNmMgces()
@@ -48,7 +48,7 @@ namespace KNmMgcesBD
         {
             // The channel must be replaced before login, because the old one may be faulted and
             // unusable.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
 
             // A login result of 1 means the server refused the saved credentials; the retry is
             // then abandoned and its error text goes to the COM client. A login that itself hits a
@@ -59,16 +59,16 @@ namespace KNmMgcesBD
         /// <summary>
         /// Each call aborts the previous channel, which may be faulted, and replaces it.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
 
             if (com != null) ((IClientChannel)com).Abort();
 
             // The two values are passed to ServiceWrapper unchanged; how they are read is decided
             // there.
-            com = new ServiceWrapper<ServiceReference.IKNmMgcesWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<ServiceReference.IKNmMgcesWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
@@ -183,11 +183,11 @@ namespace KNmMgcesBD
 
             try
             {
-                object valueA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
+                object value = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 // Params always comes back to the caller as an empty string. Any values the server
                 // returns in arrParams are not passed back.
                 Params = "";
-                return valueA;
+                return value;
             }
             catch (FaultException faultException)
             {
@@ -196,16 +196,16 @@ namespace KNmMgcesBD
             catch (CommunicationException comException)
             {
                 InicializaServer();
-                object valueA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
+                object value = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
-                return valueA;
+                return value;
             }
             catch (TimeoutException timeOutException)
             {
                 InicializaServer();
-                object valueA = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
+                object value = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData);
                 Params = "";
-                return valueA;
+                return value;
             }
             catch (Exception exception)
             {
