@@ -76,7 +76,7 @@ namespace KNmMgcesBD
         }
 
 
-        #region IKNmMgce Members
+        #region IDisposable Members
 
         /// <summary>
         /// A faulted WCF channel cannot be closed, since Close would throw, so it is aborted
